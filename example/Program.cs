@@ -1,5 +1,7 @@
 using System;
+using CPRMScrClassLib;
 using Ixtevik.GenreController;
+using Ixtevik.RecordListController;
 using Ixtevik.StringSearchModule;
 
 namespace Example
@@ -24,11 +26,18 @@ namespace Example
 							genre.getOSDProgramGenre1(source, l1), genre.getOSDProgramGenre2(source, l1, l2));
 					}
 					return 0;
+				case "records":
+					StClass1 records = new StClass1();
+					foreach (RecordInfoList record in records.GetRecordInfoList(new string[] { args[1] }, 0) ?? new RecordInfoList[0])
+					{
+						Console.WriteLine("{0}\t{1}", record.FileName, records.GetTotalSeconds(record.FileName));
+					}
+					return 0;
 				case "search":
 					Console.WriteLine(new StringSearchManager(args[1]).Search(args[2]));
 					return 0;
 			}
-			Console.Error.WriteLine("usage: Example.exe genre L1 L2 | search \"FREE WORDS\" \"TEXT\"");
+			Console.Error.WriteLine("usage: Example.exe genre L1 L2 | records PARTITION | search \"FREE WORDS\" \"TEXT\"");
 			return 1;
 		}
 	}

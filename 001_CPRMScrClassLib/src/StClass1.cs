@@ -199,7 +199,7 @@ namespace CPRMScrClassLib
 				// f1 and f2 are assigned only when a list came back. Otherwise the caller's
 				// strings stay as they were.
 				f1 = filename;
-				f2 = lists[1].FileName;
+				f2 = lists[0].FileName;
 
 			for(int i=0;i<lists.Length;i++)
 			{

@@ -2,6 +2,7 @@ using System;
 using CPRMScrClassLib;
 using Ixtevik.GenreController;
 using Ixtevik.RecordListController;
+using Ixtevik.SC2K;
 using Ixtevik.StringSearchModule;
 
 namespace Example
@@ -33,11 +34,16 @@ namespace Example
 						Console.WriteLine("{0}\t{1}", record.FileName, records.GetTotalSeconds(record.FileName));
 					}
 					return 0;
+				case "sc2k":
+					string encoded = SC2000.EncodeWithBiosKey(args[1], StringType.Unicode);
+					Console.WriteLine(encoded);
+					Console.WriteLine(SC2000.DecodeWithBiosKey(encoded, StringType.Unicode));
+					return 0;
 				case "search":
 					Console.WriteLine(new StringSearchManager(args[1]).Search(args[2]));
 					return 0;
 			}
-			Console.Error.WriteLine("usage: Example.exe genre L1 L2 | records PARTITION | search \"FREE WORDS\" \"TEXT\"");
+			Console.Error.WriteLine("usage: Example.exe genre L1 L2 | records PARTITION | sc2k TEXT | search \"FREE WORDS\" \"TEXT\"");
 			return 1;
 		}
 	}

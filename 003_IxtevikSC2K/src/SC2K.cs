@@ -299,7 +299,7 @@ namespace Ixtevik.SC2K
 		public static int CommandEncryption(IntPtr pOutput,IntPtr pInput,int length, bool isEncode)
 		{
 			mut.WaitOne();
-			int ret = ECB_Command_Encryption(pOutput+100,pInput+100,length, isEncode);
+			int ret = ECB_Command_Encryption(pOutput,pInput,length, isEncode);
 			mut.ReleaseMutex();
 			return ret;
 		}

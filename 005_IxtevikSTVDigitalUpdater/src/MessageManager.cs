@@ -40,11 +40,6 @@ namespace Ixtevik.STVDigitalUpdater
 		{
 			MessageManager.UPDATE_START = "StationTV Digital Ver P2.1 のアップデートを開始します。\nアップデート終了後、再起動がかかります。\n起動しているほかのアプリケーションを終了し、スタートボタンを押してください。";
 			MessageManager.UPDATE_RESUME = "StationTV Digital Ver P2.1 のアップデートの続きが必要です。\nアップデート終了後、再起動がかかります。\n起動しているほかのアプリケーションを終了し、スタートボタンを押してください。";
-
-			// These assignments overwrite the two above, so only this second pair is ever
-			// displayed.
-			MessageManager.UPDATE_START = "StationTV Digital Ver Ver P2.1 のアップデートを開始します。\nアップデート終了後、再起動がかかります。\n起動しているほかのアプリケーションを終了し、スタートボタンを押してください。";
-			MessageManager.UPDATE_RESUME = "StationTV Digital Ver Ver P2.1 のアップデートの続きが必要です。\nアップデート終了後、再起動がかかります。\n起動しているほかのアプリケーションを終了し、スタートボタンを押してください。";
 		}
 	}
 }

@@ -1,0 +1,73 @@
+using System;
+using System.Reflection;
+using System.Windows.Forms;
+using Ixtevik.STVDigitalUpdater;
+using Microsoft.Win32;
+using Xunit;
+
+namespace Tests
+{
+	public class FormSHTests
+	{
+		internal const string RunKey = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Run";
+		internal const string AppName = "StationTV Digital Updater";
+
+		private static void Press(Form form, Keys keys)
+		{
+			typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { new KeyEventArgs(keys) });
+		}
+
+		[Fact]
+		public void WindowShowsTheAnnouncementOrTheResumeText()
+		{
+			using (FormSH form = new FormSH())
+			{
+				form.Show();
+				Assert.Equal(AppName, form.Text);
+				Assert.Equal(MessageManager.UPDATE_ANNOUNCEMENT, form.Controls["state"].Text);
+			}
+
+			using (RegistryKey run = Registry.LocalMachine.CreateSubKey(RunKey))
+			{
+				run.SetValue(AppName, "\"updater\"");
+			}
+			try
+			{
+				using (FormSH form = new FormSH())
+				{
+					Assert.Equal(MessageManager.UPDATE_RESUME, form.Controls["state"].Text);
+					Assert.DoesNotContain("Ver Ver", form.Controls["state"].Text);
+				}
+			}
+			finally
+			{
+				using (RegistryKey run = Registry.LocalMachine.OpenSubKey(RunKey, true))
+				{
+					run.DeleteValue(AppName);
+				}
+			}
+		}
+
+		[Fact]
+		public void AltF4BlocksTheNextCloseOnly()
+		{
+			FormSH form = new FormSH();
+			form.Show();
+			Press(form, Keys.F4 | Keys.Alt);
+			form.Close();
+			Assert.True(form.Visible);
+
+			Press(form, Keys.A);
+			form.Close();
+			Assert.False(form.Visible);
+		}
+
+		[Fact]
+		public void VersionsAreJoinedByTheirFormat()
+		{
+			Assert.Equal("2.1.00", ProductManager.AppVersion.ToString());
+			Assert.Equal("6.6.29.47", ProductManager.DrvVersion.ToString());
+			Assert.Throws<ArgumentException>(() => new VersionFormat("*"));
+		}
+	}
+}

@@ -7,10 +7,19 @@ using Xunit;
 
 namespace Tests
 {
-	public class FormSHTests
+	public class FormSHTests : IDisposable
 	{
 		internal const string RunKey = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Run";
 		internal const string AppName = "StationTV Digital Updater";
+
+		/// <summary>
+		/// Sends the X server what Mono queued for the closed forms, so that no window of the test
+		/// host stays on screen under the updater's title, where UpdaterTests looks for it.
+		/// </summary>
+		public void Dispose()
+		{
+			Application.DoEvents();
+		}
 
 		private static void Press(Form form, Keys keys)
 		{

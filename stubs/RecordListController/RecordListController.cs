@@ -29,6 +29,7 @@ namespace Ixtevik.RecordListController
 		}
 
 		private const string ListName = "RecordList.txt";
+		private const string TimeFormat = "yyyy-MM-dd HH:mm:ss";
 		private const int ShareMemSize = 256;
 
 		private RecordInfoList playing;
@@ -57,8 +58,8 @@ namespace Ixtevik.RecordListController
 						continue;
 					RecordInfoList record = new RecordInfoList();
 					record.FileName = Path.Combine(folder, f[0]);
-					record.Starttime = DateTime.ParseExact(f[1], "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
-					record.Endtime = DateTime.ParseExact(f[2], "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
+					record.Starttime = DateTime.ParseExact(f[1], TimeFormat, CultureInfo.InvariantCulture);
+					record.Endtime = DateTime.ParseExact(f[2], TimeFormat, CultureInfo.InvariantCulture);
 					record.RecMode = int.Parse(f[3]);
 					record.EventName = f[4];
 					records.Add(record);
@@ -96,9 +97,8 @@ namespace Ixtevik.RecordListController
 
 		public int PrepareFilePlay(string fileName, out IGraphBuilder graphBuilder, out IPin outputPin)
 		{
+			Dispose(null, null);
 			playing = GetRecordInfo(fileName);
-			position = 0;
-			pesPids = dsmccPids = new ushort[0];
 			Graph graph = playing == null ? null : new Graph();
 			graphBuilder = graph;
 			outputPin = graph;

@@ -87,12 +87,15 @@ namespace Tests
 			updater = Process.Start(info);
 			updater.OutputDataReceived += (sender, e) => { if (e.Data != null) lock (output) output.Add(e.Data); };
 			updater.BeginOutputReadLine();
-			Xdotool("search --sync --onlyvisible --name \"" + FormSHTests.AppName + "\" windowfocus --sync key space");
+			// CI once lost this key: it is pressed again while the closer, the first step, has not run.
+			do
+				Xdotool("search --sync --onlyvisible --name \"" + FormSHTests.AppName + "\" windowfocus --sync key space");
+			while (WaitForLine("StationTVDigital/").Length == 0 && !updater.HasExited);
 		}
 
 		private string[] WaitForExit()
 		{
-			Assert.True(updater.WaitForExit(30000));
+			Assert.True(updater.WaitForExit(30000), string.Join("\n", output));
 			updater.WaitForExit();
 			return output.ToArray();
 		}

@@ -61,6 +61,9 @@ namespace Tests
 			Assert.Equal(1815, records.GetTotalSecondsTest(ref f1, ref f2, Path.Combine("c", "NEWS.TS")));
 			Assert.Equal(Path.Combine("c", "NEWS.TS"), f1);
 			Assert.Equal(Path.Combine("C", "news.ts"), f2);
+
+			WriteList("C");
+			Assert.Equal(0, records.GetTotalSecondsTest(ref f1, ref f2, Path.Combine("C", "news.ts")));
 		}
 
 		[Fact]

@@ -196,10 +196,13 @@ namespace CPRMScrClassLib
 			if(lists != null)
 			{
 
-				// f1 and f2 are assigned only when a list came back. Otherwise the caller's
-				// strings stay as they were.
+				// f1 is assigned only when a list came back, and f2 only when the list holds a
+				// recording. Otherwise the caller's strings stay as they were.
 				f1 = filename;
-				f2 = lists[0].FileName;
+				if(lists.Length > 0)
+				{
+					f2 = lists[0].FileName;
+				}
 
 			for(int i=0;i<lists.Length;i++)
 			{

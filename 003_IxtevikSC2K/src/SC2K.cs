@@ -69,6 +69,8 @@ namespace Ixtevik.SC2K
 			mut.WaitOne();
 			byte[] output = CommandEncryptionWithPresetKey(data,false);
 			mut.ReleaseMutex();
+			if(output == null)
+				return null;
 			int i;
 			for(i = output.Length-1;i>=0;i--)
 			{
@@ -89,6 +91,8 @@ namespace Ixtevik.SC2K
 			mut.WaitOne();
 			byte[] output = CommandEncryptionWithPresetKey2(data,false);
 			mut.ReleaseMutex();
+			if(output == null)
+				return null;
 			int i;
 			for(i = output.Length-1;i>=0;i--)
 			{
@@ -127,13 +131,15 @@ namespace Ixtevik.SC2K
 			mut.WaitOne();
 			byte[] output = CommandEncryptionWithPresetKey(inputData,false);
 			mut.ReleaseMutex();
+			if(output == null)
+				return null;
 			int i;
 			for(i = output.Length-1;i>=0;i--)
 			{
 				if(output[i]==0xEF)
 					break;
 			}
-			byte[] outputArr = new byte[i];
+			byte[] outputArr = new byte[i < 0 ? 0 : i];
 			for(int j=0;j<outputArr.Length;j++)
 			{
 				outputArr[j] = output[j];
@@ -145,13 +151,15 @@ namespace Ixtevik.SC2K
 			mut.WaitOne();
 			byte[] output = CommandEncryptionWithPresetKey2(inputData,false);
 			mut.ReleaseMutex();
+			if(output == null)
+				return null;
 			int i;
 			for(i = output.Length-1;i>=0;i--)
 			{
 				if(output[i]==0xEF)
 					break;
 			}
-			byte[] outputArr = new byte[i];
+			byte[] outputArr = new byte[i < 0 ? 0 : i];
 			for(int j=0;j<outputArr.Length;j++)
 			{
 				outputArr[j] = output[j];
@@ -182,13 +190,15 @@ namespace Ixtevik.SC2K
 			mut.WaitOne();
 			byte[] output = CommandEncryptionWithDualKey(inputData,false);
 			mut.ReleaseMutex();
+			if(output == null)
+				return null;
 			int i;
 			for(i = output.Length-1;i>=0;i--)
 			{
 				if(output[i]==0xEF)
 					break;
 			}
-			byte[] outputArr = new byte[i];
+			byte[] outputArr = new byte[i < 0 ? 0 : i];
 			for(int j=0;j<outputArr.Length;j++)
 			{
 				outputArr[j] = output[j];

@@ -19,6 +19,8 @@ namespace Tests
 
 		public UpdaterTests()
 		{
+			// The README's registry entries, if written on this machine, would be read as the viewer's.
+			Registry.LocalMachine.DeleteSubKeyTree(@"SOFTWARE\Ixtevik", false);
 			Registry.LocalMachine.CreateSubKey(FormSHTests.RunKey).Close();
 		}
 

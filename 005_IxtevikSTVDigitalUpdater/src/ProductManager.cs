@@ -44,21 +44,28 @@ namespace Ixtevik.STVDigitalUpdater
 				{
 					string[] words = str.Split('=', '.');
 
-					switch(words[0]){
-					case "Application":
-						AppVersion = new ProductVersion(Convert.ToUInt32(words[1]), Convert.ToUInt32(words[2]), Convert.ToUInt32(words[3]), 0, new VersionFormat("*-*-d2"));
-						break;
-					case "Driver":
-						DrvVersion = new ProductVersion(Convert.ToUInt32(words[1]), Convert.ToUInt32(words[2]), Convert.ToUInt32(words[3]), Convert.ToUInt32(words[4]), new VersionFormat("*-*-*-*"));
-						break;
-					case "Firmware":
-						// Firmware parts are read as hexadecimal, so "1.a.6" gives 1, 10, 6.
-						FwVersion = new ProductVersion(Convert.ToUInt32(words[1],16), Convert.ToUInt32(words[2], 16), Convert.ToUInt32(words[3], 16), 0, new VersionFormat("*-*-*"));
-						break;
+					try {
+						switch(words[0]){
+						case "Application":
+							AppVersion = new ProductVersion(Convert.ToUInt32(words[1]), Convert.ToUInt32(words[2]), Convert.ToUInt32(words[3]), 0, new VersionFormat("*-*-d2"));
+							break;
+						case "Driver":
+							DrvVersion = new ProductVersion(Convert.ToUInt32(words[1]), Convert.ToUInt32(words[2]), Convert.ToUInt32(words[3]), Convert.ToUInt32(words[4]), new VersionFormat("*-*-*-*"));
+							break;
+						case "Firmware":
+							// Firmware parts are read as hexadecimal, so "1.a.6" gives 1, 10, 6.
+							FwVersion = new ProductVersion(Convert.ToUInt32(words[1],16), Convert.ToUInt32(words[2], 16), Convert.ToUInt32(words[3], 16), 0, new VersionFormat("*-*-*"));
+							break;
+						}
+					}
+					catch(IndexOutOfRangeException){
+					}
+					catch(FormatException){
 					}
 				}
 			}
-			catch(IndexOutOfRangeException){
+			finally {
+				sr.Close();
 			}
 		}
 	}

@@ -389,9 +389,11 @@ namespace Ixtevik.STVDigitalUpdater
 			
 			if (regRun.GetValue(appName) != null)
 			{
+				regRun.Close();
 				return true;
 			}
 
+			regRun.Close();
 			return false;
 		}
 

@@ -90,8 +90,7 @@ namespace CPRMScrClassLib
 		 */
 		public int SetPesPID(ushort[] pid,byte[] streamType)
 		{
-			int result = listControl.SetPesPID(pid, streamType);
-			return(result);
+			return listControl.SetPesPID(pid, streamType);
 		}
 
 		/**
@@ -142,8 +141,7 @@ namespace CPRMScrClassLib
 		 **/
 		public int SetPMTPID(ushort pid)
 		{
-			int result = listControl.SetPMTPID(pid);
-			return(result);
+			return listControl.SetPMTPID(pid);
 		}
 
 		/**
@@ -155,8 +153,7 @@ namespace CPRMScrClassLib
 		 **/
 		public int SetPCRPID(ushort pid)
 		{
-			int result =  listControl.SetPCRPID(pid);
-			return(result);
+			return listControl.SetPCRPID(pid);
 		}
 
 		/**
@@ -214,9 +211,7 @@ namespace CPRMScrClassLib
 					// The length is the gap between the recorded start and end times. For example,
 					// 20:00:00 to 20:30:15 gives 1815 seconds. An end time before the start time
 					// gives a negative value.
-					TimeSpan time_span = lists[i].Endtime - lists[i].Starttime;
-					double d = time_span.TotalSeconds;
-					return d;
+					return (lists[i].Endtime - lists[i].Starttime).TotalSeconds;
 
 				}
 
@@ -250,9 +245,7 @@ namespace CPRMScrClassLib
 			if(fileData != null)
 			{
 
-				TimeSpan time_span = fileData.Endtime - fileData.Starttime;
-				double d = time_span.TotalSeconds;
-				return d;
+				return (fileData.Endtime - fileData.Starttime).TotalSeconds;
 
 			}else{
 

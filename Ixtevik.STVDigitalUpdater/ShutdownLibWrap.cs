@@ -80,10 +80,9 @@ namespace Ixtevik.STVDigitalUpdater
 				return false;
 			}
 			// シャットダウン実行
-			bool ret = ExitWindowsEx(flag, 0);
 			// True means the request was accepted; Windows carries out the shutdown after the call
 			// returns.
-			return ret;
+			return ExitWindowsEx(flag, 0);
 		}
 		
 		/// <summary>

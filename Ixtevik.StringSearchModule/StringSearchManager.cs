@@ -8,7 +8,7 @@ namespace Ixtevik.StringSearchModule
 	public class StringSearchManager
 	{
 		private static CompareInfo compareInfo = CompareInfo.GetCompareInfo("ja-JP");
-		private const CompareOptions OPTIONS = (CompareOptions) (CompareOptions.IgnoreCase | CompareOptions.IgnoreWidth);
+		private const CompareOptions OPTIONS = CompareOptions.IgnoreCase | CompareOptions.IgnoreWidth;
 
 		private string[] words = null;
 

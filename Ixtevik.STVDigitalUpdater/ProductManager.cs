@@ -24,8 +24,8 @@ namespace Ixtevik.STVDigitalUpdater
 			GetVersionFromFile();
 		}
 		private static void GetVersionFromFile() {
-			string url = Environment.GetCommandLineArgs()[0];
-			FileInfo fi = new FileInfo( url );
+			string path = Environment.GetCommandLineArgs()[0];
+			FileInfo fi = new FileInfo( path );
 			StreamReader sr;
 			try {
 				sr = File.OpenText( fi.DirectoryName + "\\version.txt");

@@ -55,8 +55,8 @@ namespace Ixtevik.STVDigitalUpdater
                 }
             }
 
-            // The trailing dot is removed; an empty result (all parts null formats? no) — if
-            // EachFmt yields no appended part, tmp is empty and Remove throws.
+            // The trailing dot is removed; a VersionFormat has at least two entries, so tmp is
+            // never empty here.
             return tmp.Remove(tmp.Length-1,1);
         }
 

@@ -78,8 +78,8 @@ namespace Ixtevik.STVDigitalUpdater
 		{
 			// The first command-line argument is this executable's path, so its directory holds
 			// the App, Driver and Firmware folders.
-			string url = Environment.GetCommandLineArgs()[0];
-			FileInfo fi = new FileInfo( url );
+			string path = Environment.GetCommandLineArgs()[0];
+			FileInfo fi = new FileInfo( path );
 			string current_dir = fi.DirectoryName;
 			string setup_dir = current_dir + "\\App";
 			string setup = setup_dir + "\\setup.exe";
@@ -93,8 +93,8 @@ namespace Ixtevik.STVDigitalUpdater
 
 		public static Process UpdateDriver()
 		{
-			string url = Environment.GetCommandLineArgs()[0];
-			FileInfo fi = new FileInfo( url );
+			string path = Environment.GetCommandLineArgs()[0];
+			FileInfo fi = new FileInfo( path );
 			string current_dir = fi.DirectoryName;
 			string setup_dir = current_dir + "\\Driver";
 			string setup = setup_dir + "\\setup.exe";
@@ -106,8 +106,8 @@ namespace Ixtevik.STVDigitalUpdater
 
 		public static Process UpdateFirmware(bool useLoader)
 		{
-			string url = Environment.GetCommandLineArgs()[0];
-			FileInfo fi = new FileInfo( url );
+			string path = Environment.GetCommandLineArgs()[0];
+			FileInfo fi = new FileInfo( path );
 			string current_dir = fi.DirectoryName;
 			string setup_dir = current_dir + "\\Firmware";
 			string setup = setup_dir + "\\FWUpdater.exe";
@@ -122,8 +122,8 @@ namespace Ixtevik.STVDigitalUpdater
 
 		public static Process UpdateFirmware(ProductVersion version)
 		{
-			string url = Environment.GetCommandLineArgs()[0];
-			FileInfo fi = new FileInfo( url );
+			string path = Environment.GetCommandLineArgs()[0];
+			FileInfo fi = new FileInfo( path );
 			string current_dir = fi.DirectoryName;
 			string setup_dir = current_dir + "\\Firmware";
 			string setup = setup_dir + "\\FWUpdater.exe";
@@ -146,8 +146,8 @@ namespace Ixtevik.STVDigitalUpdater
 				return null;
 			}
 
-			string url = Environment.GetCommandLineArgs()[0];
-			FileInfo fi = new FileInfo( url );
+			string path = Environment.GetCommandLineArgs()[0];
+			FileInfo fi = new FileInfo( path );
 			string current_dir = fi.DirectoryName;
 			string script_dir = current_dir + "\\App";
 			ProcessStartInfo info = new ProcessStartInfo(setup);
@@ -175,8 +175,8 @@ namespace Ixtevik.STVDigitalUpdater
 
 				string setup = installshield_info + "\\setup.exe";
 
-				string url = Environment.GetCommandLineArgs()[0];
-				FileInfo fi = new FileInfo( url );
+				string path = Environment.GetCommandLineArgs()[0];
+				FileInfo fi = new FileInfo( path );
 				string current_dir = fi.DirectoryName;
 				string script_dir = current_dir + "\\App\\DiscBurningExtension";
 				ProcessStartInfo info = new ProcessStartInfo(setup);
@@ -194,8 +194,8 @@ namespace Ixtevik.STVDigitalUpdater
 
 		public static Process InstallDDR2()
 		{
-			string url = Environment.GetCommandLineArgs()[0];
-			FileInfo fi = new FileInfo( url );
+			string path = Environment.GetCommandLineArgs()[0];
+			FileInfo fi = new FileInfo( path );
 			string current_dir = fi.DirectoryName;
 			string setup_dir = current_dir + "\\App\\DiscBurningExtension";
 			string setup = setup_dir + "\\setup.exe";
@@ -345,8 +345,8 @@ namespace Ixtevik.STVDigitalUpdater
 
 		public static bool CheckFirmwareVersion(ProductVersion version)
 		{
-			string url = Environment.GetCommandLineArgs()[0];
-			FileInfo fi = new FileInfo( url );
+			string path = Environment.GetCommandLineArgs()[0];
+			FileInfo fi = new FileInfo( path );
 			string current_dir = fi.DirectoryName;
 			// The native library is loaded relative to the current directory, so it is switched to
 			// Firmware before the first call and restored afterwards.
@@ -469,8 +469,8 @@ namespace Ixtevik.STVDigitalUpdater
 
 		public static void OverwriteFiles(string[] overwriteFiles, string distDir)
 		{
-			string url = Environment.GetCommandLineArgs()[0];
-			FileInfo fi = new FileInfo( url );
+			string path = Environment.GetCommandLineArgs()[0];
+			FileInfo fi = new FileInfo( path );
 			string current_dir = fi.DirectoryName;
 			string srcDir = current_dir + "\\App\\Overwrite";
 

@@ -36,10 +36,7 @@ namespace Tests
 				Assert.Equal(MessageManager.UPDATE_ANNOUNCEMENT, form.Controls["state"].Text);
 			}
 
-			using (RegistryKey run = Registry.LocalMachine.CreateSubKey(RunKey))
-			{
-				run.SetValue(AppName, "\"updater\"");
-			}
+			UpdaterTests.SetValue(RunKey, AppName, "\"updater\"");
 			try
 			{
 				using (FormSH form = new FormSH())

@@ -39,7 +39,7 @@ namespace Tests
 			}
 		}
 
-		private static void SetValue(string key, string name, string value)
+		internal static void SetValue(string key, string name, string value)
 		{
 			using (RegistryKey k = Registry.LocalMachine.CreateSubKey(key))
 			{

@@ -13,9 +13,9 @@ namespace CPRMScrClassLib
 	/// </summary>
 	public interface IRecordListController
 	{
-		Ixtevik.RecordListController.RecordInfoList[] GetRecordInfoList(string[] partion,int sort);
+		Ixtevik.RecordListController.RecordInfoList[] GetRecordInfoList(string[] partition,int sort);
 
-		int PrePareFilePlay(string fileName,ref IGraphBuilder graphBuilder,ref IPin outoutPin);
+		int PrePareFilePlay(string fileName,ref IGraphBuilder graphBuilder,ref IPin outputPin);
 		void Dispose(IPin outputPin,object[] addedFilters);
 		int GetShareMemAddr(ref IntPtr pPlayout, ref IntPtr  pDigestData, ref IntPtr pRandomData);
 		int GetKeySlotList(out ushort[] pid, out byte[] slot);
@@ -29,9 +29,9 @@ namespace CPRMScrClassLib
 		System.Int64 GetFilePosition();
 		int SetFilePosition(System.Int64 pos);
 		/// <summary>
-		/// f1 and f2 are written only when the record list could be read.
+		/// requestedFileName and firstFileName are written only when the record list could be read.
 		/// </summary>
-		double GetTotalSecondsTest(ref string f1,ref string f2 , string filename);
+		double GetTotalSecondsTest(ref string requestedFileName,ref string firstFileName , string filename);
 		double GetTotalSeconds(string filename);
 		UInt16[] Test();
 		int PrepareFilePlayForDubbing(string fileName,ref IGraphBuilder graphBuilder,ref IPin outputPin);

@@ -31,9 +31,9 @@ namespace CPRMScrClassLib
 		 * Returns the RecordInfoList by Thread Listener.
 		 * @return Ixtevik.RecordListController.RecordInfoList/ 
 		 */		
-		public Ixtevik.RecordListController.RecordInfoList[] GetRecordInfoList(string[] partion,int sort)
+		public Ixtevik.RecordListController.RecordInfoList[] GetRecordInfoList(string[] partition,int sort)
 		{
-			return listControl.GetRecordInfoList(partion,sort);
+			return listControl.GetRecordInfoList(partition,sort);
 		}
 
 		/**
@@ -41,12 +41,12 @@ namespace CPRMScrClassLib
 		 * 
 		 * ファイルの再生コントロールを構築する
 		 */		
-		public int PrePareFilePlay(string fileName,ref IGraphBuilder graphBuilder,ref IPin outoutPin)
+		public int PrePareFilePlay(string fileName,ref IGraphBuilder graphBuilder,ref IPin outputPin)
 		{
 			// Keeps only the file most recently given to this method. PrepareFilePlayForDubbing
 			// does not update it.
 			strFileName = fileName;
-			return listControl.PrepareFilePlay(fileName,out graphBuilder, out outoutPin);
+			return listControl.PrepareFilePlay(fileName,out graphBuilder, out outputPin);
 		}
 
 		/**
@@ -179,26 +179,26 @@ namespace CPRMScrClassLib
 		 * 総再生時間を取得する（秒単位）
 		 * 　引数はファイルパス
 		 **/
-		public double GetTotalSecondsTest(ref string f1 , ref string f2 , string filename)
+		public double GetTotalSecondsTest(ref string requestedFileName , ref string firstFileName , string filename)
 		{
 			Ixtevik.RecordListController.RecordInfoList[] lists = null;
 
-			string[] partion = new string[1];
+			string[] partition = new string[1];
 
 			// Only partition "C" is listed, with sort order 0.
-			partion[0]="C";
+			partition[0]="C";
 
-			lists = listControl.GetRecordInfoList(partion,0);
+			lists = listControl.GetRecordInfoList(partition,0);
 
 			if(lists != null)
 			{
 
-				// f1 is assigned only when a list came back, and f2 only when the list holds a
-				// recording. Otherwise the caller's strings stay as they were.
-				f1 = filename;
+				// requestedFileName is assigned only when a list came back, and firstFileName only
+				// when the list holds a recording. Otherwise the caller's strings stay as they were.
+				requestedFileName = filename;
 				if(lists.Length > 0)
 				{
-					f2 = lists[0].FileName;
+					firstFileName = lists[0].FileName;
 				}
 
 			for(int i=0;i<lists.Length;i++)

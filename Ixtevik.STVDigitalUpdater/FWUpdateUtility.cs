@@ -14,7 +14,7 @@ namespace Ixtevik.STVDigitalUpdater
 		public static extern bool InitUtility();
 
 		[DllImport("\\Firmware\\SecureFWUpdaterUtility.dll")]
-		public static extern bool CheckCurVersion(uint major, uint minor, uint minor2);
+		public static extern bool CheckCurVersion(uint major, uint minor, uint build);
 		
 		[DllImport("\\Firmware\\SecureFWUpdaterUtility.dll")]
 		public static extern void Dispose();

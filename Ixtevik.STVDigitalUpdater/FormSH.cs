@@ -133,7 +133,7 @@ namespace Ixtevik.STVDigitalUpdater
 		/// <summary>
 		/// Ⅰアップデート実行
 		/// </summary>
-		private int ExecureUpdate()
+		private int ExecuteUpdate()
 		{
 			state.Text = MessageManager.APP_CLOSING;
 			state.Update();
@@ -158,7 +158,7 @@ namespace Ixtevik.STVDigitalUpdater
 				// Checked only after the viewer is closed; if the software is missing, nothing is
 				// installed.
 				if(!UpdateManager.ExistSoftware()) {
-					this.AbortUpdate(MessageManager.UPDATE_ABOTED);
+					this.AbortUpdate(MessageManager.UPDATE_ABORTED);
 					return -1;
 				}
 				// Ⅰ－２（ソフトウェア更新）
@@ -185,7 +185,7 @@ namespace Ixtevik.STVDigitalUpdater
 					}
 					// 終了コードによる判別
 					if(p3.ExitCode != 0) {
-						this.AbortUpdate(MessageManager.UPDATE_ABOTED);
+						this.AbortUpdate(MessageManager.UPDATE_ABORTED);
 						return -1;
 					}
 				}
@@ -193,8 +193,8 @@ namespace Ixtevik.STVDigitalUpdater
 				// Ⅱ ファームウェア更新はリジュームによる特殊シーケンスを仕込んだので、先に実めしとく
 				string path = Environment.GetCommandLineArgs()[0];
 				FileInfo fi = new FileInfo(path);
-				string filename = fi.DirectoryName + @"\Firmware";
-				if(Directory.Exists(filename)) {
+				string firmwareDir = fi.DirectoryName + @"\Firmware";
+				if(Directory.Exists(firmwareDir)) {
 					// ファームウェアバージョンチェック
 					// Upgrade
 					if(!UpdateManager.CheckFirmwareVersion(ProductManager.FwVersion)) {
@@ -236,7 +236,7 @@ namespace Ixtevik.STVDigitalUpdater
 					}
 					// 終了コードによる判別
 					if(p5.ExitCode != 0) {
-						this.AbortUpdate(MessageManager.UPDATE_ABOTED);
+						this.AbortUpdate(MessageManager.UPDATE_ABORTED);
 						return -1;
 					}
 				}
@@ -248,7 +248,7 @@ namespace Ixtevik.STVDigitalUpdater
 				close.Enabled = true;
 			} catch(Exception e) {
 				// どこかで失敗したら、中断
-				this.AbortUpdate(MessageManager.UPDATE_ABOTED + "\n\n" + e.Message);
+				this.AbortUpdate(MessageManager.UPDATE_ABORTED + "\n\n" + e.Message);
 				return -1;
 			}
 			return 0;
@@ -261,7 +261,7 @@ namespace Ixtevik.STVDigitalUpdater
 		{
 			// Start is never re-enabled, so each launch runs the update at most once.
 			start.Enabled = false;
-			this.ExecureUpdate();
+			this.ExecuteUpdate();
 		}
 
 		/// <summary>

@@ -20,11 +20,11 @@ namespace Ixtevik.STVDigitalUpdater
 		public const string DRIVER_UPDATING = "ドライバをインストールしています。";
 		public const string FIRMWARE_UPDATING = "ファームウェアをアップデートしています。";
 		/// <summary>
-		/// Used only when the firmware tool exits non-zero; other failures show UPDATE_ABOTED.
+		/// Used only when the firmware tool exits non-zero; other failures show UPDATE_ABORTED.
 		/// </summary>
 		public const string FIRMWARE_UPDATE_FAILED = "アップデートに失敗しました。";
 		public const string REBOOT_MESSAGE = "アップデートを完了するには、本機の再起動が必要です。\n再起動を行わずに StationTV Digital を起動すると、本機が正常動作しなくなりますので、必ず再起動を行ってください。";
-		public const string UPDATE_ABOTED = "システム状態が不正です。\nアップデートを中止します。";
+		public const string UPDATE_ABORTED = "システム状態が不正です。\nアップデートを中止します。";
 		public const string UPDATE_COMPLETED = "アップデートが完了しました。";
 
 		/// <summary>

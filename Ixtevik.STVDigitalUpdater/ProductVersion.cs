@@ -9,29 +9,29 @@ namespace Ixtevik.STVDigitalUpdater
     /// </summary>
     class ProductVersion
     {
-        private uint mejor;
+        private uint major;
         private uint minor;
         private uint build;
         private uint private_;
         private VersionFormat fmt;
 
-        public uint Mejor { get { return mejor; } }
+        public uint Major { get { return major; } }
         public uint Minor { get { return minor; } }
         public uint Build { get { return build; } }
         public uint Private { get { return private_; } }
 
-        public ProductVersion(uint mejor,uint minor,uint build,uint private_,VersionFormat fmt)
+        public ProductVersion(uint major,uint minor,uint build,uint private_,VersionFormat fmt)
         {
-            this.mejor = mejor;
+            this.major = major;
             this.minor = minor;
             this.build = build;
             this.private_ = private_;
             this.fmt = fmt;
         }
 
-        public ProductVersion(uint mejor, uint minor, uint build, uint private_)
+        public ProductVersion(uint major, uint minor, uint build, uint private_)
         {
-            this.mejor = mejor;
+            this.major = major;
             this.minor = minor;
             this.build = build;
             this.private_ = private_;
@@ -40,7 +40,7 @@ namespace Ixtevik.STVDigitalUpdater
         public override string ToString()
         {
             string tmp="";
-            uint[] nums={mejor,minor,build,private_};
+            uint[] nums={major,minor,build,private_};
 
             for(int i=0;i<fmt.EachFmt.Length;i++)
             {

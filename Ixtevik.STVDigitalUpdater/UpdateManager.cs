@@ -322,7 +322,7 @@ namespace Ixtevik.STVDigitalUpdater
 			{
 				FileVersionInfo fvi = FileVersionInfo.GetVersionInfo(driver_path);
 				
-				if(fvi.FileMajorPart != version.Mejor)
+				if(fvi.FileMajorPart != version.Major)
 				{
 					return false;
 				}
@@ -353,7 +353,7 @@ namespace Ixtevik.STVDigitalUpdater
 			Directory.SetCurrentDirectory( current_dir + "\\Firmware");
 			FWUpdateUtility.InitUtility();
 			// Only three parts are compared; the private part of the version is ignored.
-			bool Ret = FWUpdateUtility.CheckCurVersion(version.Mejor, version.Minor, version.Build);
+			bool Ret = FWUpdateUtility.CheckCurVersion(version.Major, version.Minor, version.Build);
 			FWUpdateUtility.Dispose();
 			Directory.SetCurrentDirectory(current_dir);
 			return Ret;
@@ -467,7 +467,7 @@ namespace Ixtevik.STVDigitalUpdater
 			regRun.Close();
 		}
 
-		public static void OverwriteFiles(string[] overwriteFiles, string distDir)
+		public static void OverwriteFiles(string[] overwriteFiles, string destDir)
 		{
 			string path = Environment.GetCommandLineArgs()[0];
 			FileInfo fi = new FileInfo( path );
@@ -478,7 +478,7 @@ namespace Ixtevik.STVDigitalUpdater
 			{
 				return;
 			}
-			if(distDir == null || !Directory.Exists(distDir))
+			if(destDir == null || !Directory.Exists(destDir))
 			{
 				return;
 			}
@@ -498,9 +498,9 @@ namespace Ixtevik.STVDigitalUpdater
 					{
 						if(fi.Name == overwriteFileName)
 						{
-							// distDir is joined without a separator, so it must end with a
+							// destDir is joined without a separator, so it must end with a
 							// backslash.
-							File.Copy(srcPath, distDir+overwriteFileName, true);
+							File.Copy(srcPath, destDir+overwriteFileName, true);
 							break;
 						}
 					}

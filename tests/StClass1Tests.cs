@@ -57,13 +57,13 @@ namespace Tests
 		public void TotalSecondsTestFindsTheNameIgnoringCase()
 		{
 			WriteList("C", News);
-			string f1 = "", f2 = "";
-			Assert.Equal(1815, records.GetTotalSecondsTest(ref f1, ref f2, Path.Combine("c", "NEWS.TS")));
-			Assert.Equal(Path.Combine("c", "NEWS.TS"), f1);
-			Assert.Equal(Path.Combine("C", "news.ts"), f2);
+			string requestedFileName = "", firstFileName = "";
+			Assert.Equal(1815, records.GetTotalSecondsTest(ref requestedFileName, ref firstFileName, Path.Combine("c", "NEWS.TS")));
+			Assert.Equal(Path.Combine("c", "NEWS.TS"), requestedFileName);
+			Assert.Equal(Path.Combine("C", "news.ts"), firstFileName);
 
 			WriteList("C");
-			Assert.Equal(0, records.GetTotalSecondsTest(ref f1, ref f2, Path.Combine("C", "news.ts")));
+			Assert.Equal(0, records.GetTotalSecondsTest(ref requestedFileName, ref firstFileName, Path.Combine("C", "news.ts")));
 		}
 
 		[Fact]

@@ -41,10 +41,10 @@ namespace Ixtevik.RecordListController
 		/// The recordings of every partition folder given, by start time: oldest first for sort 0,
 		/// newest first otherwise; null when no partition has a list.
 		/// </summary>
-		public RecordInfoList[] GetRecordInfoList(string[] partion, int sort)
+		public RecordInfoList[] GetRecordInfoList(string[] partition, int sort)
 		{
 			List<RecordInfoList> records = null;
-			foreach (string folder in partion)
+			foreach (string folder in partition)
 			{
 				string list = Path.Combine(folder, ListName);
 				if (!File.Exists(list))

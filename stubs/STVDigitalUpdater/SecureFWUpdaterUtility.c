@@ -1,7 +1,7 @@
 /*
  * Stand-in for \Firmware\SecureFWUpdaterUtility.dll, the library that reads the tuner device's
  * firmware version, which these machines lack. The device's version is the text
- * "major.minor.minor2" in firmware.txt in the current directory (0.0.0 when there is none);
+ * "major.minor.build" in firmware.txt in the current directory (0.0.0 when there is none);
  * the firmware updater's stand-in writes it.
  */
 #include <stdio.h>
@@ -20,9 +20,9 @@ int InitUtility(void)
 	return 1;
 }
 
-int CheckCurVersion(unsigned int major, unsigned int minor, unsigned int minor2)
+int CheckCurVersion(unsigned int major, unsigned int minor, unsigned int build)
 {
-	return version[0] == major && version[1] == minor && version[2] == minor2;
+	return version[0] == major && version[1] == minor && version[2] == build;
 }
 
 void Dispose(void)
